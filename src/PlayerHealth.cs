@@ -55,6 +55,7 @@ public class PlayerHealth : MonoBehaviour
         isFlashing = true;
         gameObject.layer = LayerMask.NameToLayer(GetComponent<PlayerMovement>().dashingLayer);
         FindObjectOfType<PlayerCamera>().Shake(0.7f, 0.3f);
+        health -= damage;
 
         // Restarting the coroutines keeps an earlier flash or rumble from ending the new one
         // early.
@@ -70,7 +71,6 @@ public class PlayerHealth : MonoBehaviour
         }
         vibrateControllerCoroutine = StartCoroutine(VibrateController());
 
-        health -= damage;
         // Death requires health below zero; reaching exactly 0 still survives.
         if (health < 0)
         {

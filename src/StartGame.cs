@@ -1,11 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// The clicked handler only looks up the UI object.
+/// The clicked handler starts the game through the UI object.
 /// </summary>
 public class StartGame : MonoBehaviour {
     public void OnClick()
     {
         UIObjects u = FindObjectOfType<UIObjects>();
+        u.StartGame();
     }
 }
