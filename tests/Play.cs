@@ -46,16 +46,24 @@ public abstract class Play : IDisposable
         Engine.Wait(0.05f);
     }
 
-    /// <summary>Lets the first wave spawn, then keeps only its enemies, at these places.</summary>
+    /// <summary>Lets the first wave spawn and stand still: the first ones at these places, the rest far off.</summary>
     protected static EnemyHealth[] Enemies(params (float x, float y)[] places)
     {
         Engine.Wait(0.8f);
         var enemies = FindAll<EnemyHealth>();
         for (int i = 0; i < enemies.Length; i++)
-            if (i < places.Length) enemies[i].transform.position = new Vector3(places[i].x, places[i].y);
-            else Object.Destroy(enemies[i].gameObject);
-        foreach (var move in FindAll<MoveTowardsPlayer>()) move.movementSpeed = 0;
+        {
+            enemies[i].GetComponent<MoveTowardsPlayer>().enabled = false;
+            enemies[i].transform.position = i < places.Length ? new Vector3(places[i].x, places[i].y) : new Vector3(100, 100);
+        }
         return enemies.Take(places.Length).ToArray();
+    }
+
+    /// <summary>Drops a pickup of this kind onto the player.</summary>
+    protected static GameObject Drop<T>() where T : BasePowerup
+    {
+        var prefab = Get<GameObject[]>(PowerupSpawner.instance, "powerupPrefabs").First(p => p.GetComponent<T>());
+        return Object.Instantiate(prefab, Find<PlayerMovement>().transform.position, Quaternion.identity);
     }
 
     protected static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
