@@ -43,6 +43,10 @@ public static class Program
             {
                 Console.WriteLine("Usage: wait SECONDS | axis NAME VALUE | press NAME | release NAME | click NAME | show");
             }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
     }
 

@@ -56,6 +56,7 @@ public abstract class Play : IDisposable
             enemies[i].GetComponent<MoveTowardsPlayer>().enabled = false;
             enemies[i].transform.position = i < places.Length ? new Vector3(places[i].x, places[i].y) : new Vector3(100, 100);
         }
+        Engine.Wait(0.05f);
         return enemies.Take(places.Length).ToArray();
     }
 
