@@ -72,6 +72,7 @@ namespace UnityEngine
         {
             if (buildingAsset) { go.isAsset = true; return; }
             go.scene = building ?? activeScene ?? keptScene;
+            go.awake = !loading;
             objects.Add(go);
         }
 

@@ -25,8 +25,9 @@ public class PlayerTests : Play
     {
         StartGame();
         var enemy = Enemies((4, 0))[0];
-        Engine.Wait(10);
         var player = Find<PlayerMovement>();
+        Assert.False(player.dashIMG.Any(icon => icon.activeSelf));
+        Engine.Wait(10);
         Assert.True(player.dashIMG.All(icon => icon.activeSelf));
         Input.SetAxis("Horizontal", 1);
         Input.Press("Dash");
