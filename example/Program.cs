@@ -30,8 +30,8 @@ public static class Program
             {
                 switch (word[0])
                 {
-                    case "wait": Engine.Wait(float.Parse(word[1])); break;
-                    case "axis": Input.SetAxis(word[1], float.Parse(word[2])); break;
+                    case "wait": Engine.Wait(float.Parse(word[1], NumberStyles.Float)); break;
+                    case "axis": Input.SetAxis(word[1], float.Parse(word[2], NumberStyles.Float)); break;
                     case "press": Input.Press(word[1]); break;
                     case "release": Input.Release(word[1]); break;
                     case "click": Scenes.Click(word[1]); break;
@@ -64,7 +64,7 @@ public static class Program
                     case Image i when i.enabled:
                         parts.Add($"image {i.sprite?.name}" + (i.fillAmount < 1 ? $" fill {i.fillAmount:0.00}" : "") + $" {i.color}"); break;
                     case SpriteRenderer s when s.enabled:
-                        parts.Add($"sprite {(s.sharedMaterial != null ? s.sharedMaterial.color : s.color)}" + (s.flipX ? " flipX" : "") + (s.flipY ? " flipY" : "")); break;
+                        parts.Add($"sprite {(s.sharedMaterial != null ? s.sharedMaterial.color : s.color)}" + (s.flipX ? " flipX" : "") + (s.flipY ? " flipY" : "") + Values(s.sharedMaterial)); break;
                     case MeshRenderer m when m.enabled:
                         parts.Add($"mesh {go.GetComponent<MeshFilter>().mesh?.vertices.Length} vertices {m.sharedMaterial?.name} {m.sharedMaterial?.color}"); break;
                     case TextMesh t: parts.Add($"label \"{t.text}\""); break;
@@ -72,10 +72,16 @@ public static class Program
                     case TrailRenderer r when r.enabled: parts.Add("trail"); break;
                     case Camera cam when cam.enabled:
                         var effect = cam.screen.drawnWith;
-                        parts.Add($"camera post effect {effect?.shader?.name} " + string.Join(" ", effect?.values.Select(v => $"{v.Key}={(v.Value is UnityEngine.Object o ? o.name : v.Value):0.00}") ?? new string[0])); break;
-                    case AudioSource a when a.isPlaying: parts.Add($"playing {a.clip.name} volume {a.volume:0.00}"); break;
+                        parts.Add($"camera post effect {effect?.shader?.name}" + Values(effect)); break;
+                    case AudioSource a:
+                        if (a.isPlaying) parts.Add($"playing {a.clip.name} volume {a.volume:0.00}");
+                        if (a.lastOneShot != null && Time.time - a.oneShotTime < a.lastOneShot.length) parts.Add($"one-shot {a.lastOneShot.name}");
+                        break;
+                    case Animator an when an.enabled && an.state != null: parts.Add($"animation {an.state}"); break;
                 }
-            if (parts.Count > 0) Console.WriteLine($"{go.name} {go.transform.position}: {string.Join("; ", parts)}");
+            float angle = go.transform.rotation.eulerAngles.z;
+            if (parts.Count > 0)
+                Console.WriteLine($"{go.name} {go.transform.position}" + (Math.Round(angle, 2) % 360 != 0 ? $" rotation {angle:0.00}" : "") + $": {string.Join("; ", parts)}");
         }
         var mixer = UnityEngine.Object.FindObjectOfType<Audio>()?.masterMixer;
         if (mixer != null)
@@ -83,4 +89,8 @@ public static class Program
         XInputDotNetPure.GamePad.vibration.TryGetValue(XInputDotNetPure.PlayerIndex.One, out var rumble);
         Console.WriteLine($"rumble {rumble.left:0.00} {rumble.right:0.00}");
     }
+
+    /// <summary>A material's set values, as " name=value" each.</summary>
+    static string Values(Material material) =>
+        string.Concat(material?.values.Select(v => $" {v.Key}={(v.Value is UnityEngine.Object o ? o.name : v.Value):0.00}") ?? new string[0]);
 }

@@ -73,7 +73,7 @@ public class UIObjects : MonoBehaviour
         resultsGO.SetActive(true);
         credits = false;
         Credits();
-        audioScript.GameToMen();
+        audioScript.GameToMenu();
         UpdateScores();
     }
     Audio audioScript;

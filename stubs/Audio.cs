@@ -17,17 +17,19 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public bool playOnAwake = true;
-        /// <summary>The last clip played with PlayOneShot.</summary>
+        public bool loop;
+        /// <summary>The last clip played with PlayOneShot, and when.</summary>
         public AudioClip lastOneShot;
+        public float oneShotTime;
         bool playing;
         float startTime;
 
-        /// <summary>True until the clip's length has played.</summary>
-        public bool isPlaying => playing && clip != null && Time.time - startTime < clip.length;
+        /// <summary>True until the clip's length has played, or until Stop when it loops.</summary>
+        public bool isPlaying => playing && clip != null && (loop || Time.time - startTime < clip.length);
 
         public void Play() { playing = true; startTime = Time.time; }
         public void Stop() { playing = false; }
-        public void PlayOneShot(AudioClip oneShot) { lastOneShot = oneShot; }
+        public void PlayOneShot(AudioClip oneShot) { lastOneShot = oneShot; oneShotTime = Time.time; }
 
         internal override void OnWake()
         {
@@ -40,10 +42,7 @@ namespace UnityEngine.Audio
 {
     public class AudioMixerGroup : Object { }
 
-    public class AudioMixerSnapshot : Object
-    {
-        public AudioMixer audioMixer;
-    }
+    public class AudioMixerSnapshot : Object { }
 
     public class AudioMixer : Object
     {

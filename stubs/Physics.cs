@@ -46,10 +46,10 @@ namespace UnityEngine
 
         internal static void Reset() { ignoredLayers.Clear(); touching.Clear(); }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        public static void IgnoreLayerCollision(int layer1, int layer2)
         {
-            if (ignore) { ignoredLayers.Add((layer1, layer2)); ignoredLayers.Add((layer2, layer1)); }
-            else { ignoredLayers.Remove((layer1, layer2)); ignoredLayers.Remove((layer2, layer1)); }
+            ignoredLayers.Add((layer1, layer2));
+            ignoredLayers.Add((layer2, layer1));
         }
 
         /// <summary>After a fixed step: new overlaps enter, ended ones exit.</summary>

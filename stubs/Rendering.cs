@@ -111,22 +111,13 @@ namespace UnityEngine
         public Vector3[] vertices = new Vector3[0];
         public Vector2[] uv = new Vector2[0];
         public int[] triangles = new int[0];
-        public Bounds bounds;
-        public bool isReadable = true;
 
         public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
         public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
         public void SetUVs(int channel, List<Vector2> uvs) { uv = uvs.ToArray(); }
         public void SetIndices(int[] indices, MeshTopology topology, int submesh) { triangles = (int[])indices.Clone(); }
-        public void UploadMeshData(bool markNoLongerReadable) { isReadable = !markNoLongerReadable; }
-
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0) { bounds = new Bounds(); return; }
-            var min = new Vector3(vertices.Min(v => v.x), vertices.Min(v => v.y), vertices.Min(v => v.z));
-            var max = new Vector3(vertices.Max(v => v.x), vertices.Max(v => v.y), vertices.Max(v => v.z));
-            bounds = new Bounds((min + max) / 2, max - min);
-        }
+        public void UploadMeshData(bool markNoLongerReadable) { }
+        public void RecalculateBounds() { }
     }
 
     public class MeshFilter : Component
@@ -157,18 +148,8 @@ namespace UnityEngine
     public class TrailRenderer : Renderer
     {
         public Color endColor = Color.white;
-        public float time = 5;
-        /// <summary>The trail's points: where the object was in the last <see cref="time"/> seconds.</summary>
-        public List<(Vector3 position, float time)> points = new List<(Vector3, float)>();
 
-        public void Clear() { points.Clear(); }
-
-        internal override void OnFrame()
-        {
-            if (!enabled) return;
-            points.RemoveAll(p => Time.time - p.time > time);
-            points.Add((transform.position, Time.time));
-        }
+        public void Clear() { }
     }
 
     public struct AnimatorStateInfo
@@ -181,6 +162,9 @@ namespace UnityEngine
     {
         public string state;
         float startTime;
+
+        /// <summary>The default state starts playing when the Animator wakes.</summary>
+        internal override void OnWake() { startTime = Time.time; }
 
         public void Play(string stateName, int layer, float normalizedTime)
         {
@@ -198,8 +182,7 @@ namespace UnityEngine
         {
             public Vector3 position, velocity;
             public Color startColor, color;
-            public float startSize, startLifetime;
-            internal float age;
+            public float startSize, startLifetime, remainingLifetime;
         }
 
         public struct MainModule
@@ -240,7 +223,8 @@ namespace UnityEngine
                     startColor = Color.white,
                     color = Color.white,
                     startSize = startSize,
-                    startLifetime = startLifetime
+                    startLifetime = startLifetime,
+                    remainingLifetime = startLifetime
                 });
         }
 
@@ -253,17 +237,17 @@ namespace UnityEngine
 
         public void SetParticles(Particle[] from, int size) { particles = from.Take(size).ToList(); }
 
-        /// <summary>Particles move and age with game time and go when their lifetime is over.</summary>
+        /// <summary>Particles move with game time and go when their remaining lifetime runs out.</summary>
         internal override void OnFrame()
         {
             for (int i = 0; i < particles.Count; i++)
             {
                 var p = particles[i];
-                p.age += Time.deltaTime;
+                p.remainingLifetime -= Time.deltaTime;
                 p.position += p.velocity * Time.deltaTime;
                 particles[i] = p;
             }
-            particles.RemoveAll(p => p.age >= p.startLifetime);
+            particles.RemoveAll(p => p.remainingLifetime <= 0);
         }
     }
 }

@@ -7,7 +7,8 @@ namespace UnityEngine.UI
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public float fillAmount = 1;
+        [SerializeField] float m_FillAmount = 1;
+        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp(value, 0, 1); }
     }
 
     public class Text : Behaviour

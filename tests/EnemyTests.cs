@@ -91,6 +91,8 @@ public class EnemyTests : Play
     {
         StartGame();
         var enemy = Enemies((6, 6))[0];
+        var lastSpawned = FindAll<MaskSubmit>().Last().GetComponent<Animator>();
+        Assert.InRange(lastSpawned.GetCurrentAnimatorStateInfo(0).normalizedTime, 0, Time.time - 0.3f);
         enemy.GetComponent<Animator>().Play("run", 0, 1.4f);
         Engine.Step();
         var kind = enemy.GetComponent<MoveTowardsPlayer>().fast ? "fast" : "slow";

@@ -63,6 +63,7 @@ public class MenuTests : Play
         Assert.Equal(new[] { "Restart", "Quit", "Credits" }, ActiveButtons);
         Assert.True(UI.resultsGO.activeSelf);
         Assert.Equal(new[] { "100 - ann", "40 -  " }, Table);
+        Assert.Equal(new[] { 1f, 0f }, MixerWeights);
     }
 
     [Fact]
@@ -106,7 +107,7 @@ public class MenuTests : Play
         Assert.NotNull(Find<PlayerMovement>());
         Assert.Equal("0", UI.scoreText.text);
         Assert.True(UI.scoreText.enabled);
-        Assert.False(UI.menuGO.activeSelf);
+        Assert.False(UI.menuGO.activeSelf || UI.resultsGO.activeInHierarchy);
     }
 
     [Fact]

@@ -57,6 +57,7 @@ public class PlayerTests : Play
         Assert.InRange(laser.GetComponent<BoxCollider2D>().size.x, 15, 20);
         Assert.Equal(1, laser.transform.right.x, 3);
         Assert.Equal(0, Named("Hand").transform.rotation.eulerAngles.z, 3);
+        Engine.Wait(1.5f);
         Assert.True(audio.isPlaying && audio.clip.name == "Sine");
         Input.SetAxis("RightHorizontal", 0.2f);
         Engine.Step();
@@ -158,13 +159,14 @@ public class PlayerTests : Play
         var health = Find<PlayerHealth>();
         Assert.Equal(0.8f, health.hpBarFiller.fillAmount, 3);
         Assert.True(health.IsFlashing() && enemy == null);
+        Assert.Equal(64, FindAll<ParticleSystem>().Max(p => p.particles.Count));
         Assert.True(GamePad.vibration[PlayerIndex.One].left > 0);
         Engine.Wait(0.4f);
         Assert.False(health.IsFlashing());
         health.DealDamage(41);
         Engine.Step();
         Assert.True(health == null);
-        Assert.Equal(64, FindAll<ParticleSystem>().Max(p => p.particles.Count));
+        Assert.Equal(0, health.hpBarFiller.fillAmount);
         Engine.Wait(2.9f);
         Assert.True(UI.scoreText.enabled);
         Engine.Wait(0.2f);
