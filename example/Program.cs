@@ -79,9 +79,9 @@ public static class Program
                         break;
                     case Animator an when an.enabled && an.state != null: parts.Add($"animation {an.state}"); break;
                 }
+            if (parts.Count == 0) continue;
             float angle = go.transform.rotation.eulerAngles.z;
-            if (parts.Count > 0)
-                Console.WriteLine($"{go.name} {go.transform.position}" + (Math.Round(angle, 2) % 360 != 0 ? $" rotation {angle:0.00}" : "") + $": {string.Join("; ", parts)}");
+            Console.WriteLine($"{go.name} {go.transform.position}" + (Math.Round(angle, 2) % 360 != 0 ? $" rotation {angle:0.00}" : "") + $": {string.Join("; ", parts)}");
         }
         var mixer = UnityEngine.Object.FindObjectOfType<Audio>()?.masterMixer;
         if (mixer != null)

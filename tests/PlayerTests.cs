@@ -167,6 +167,7 @@ public class PlayerTests : Play
         Engine.Step();
         Assert.True(health == null);
         Assert.Equal(0, health.hpBarFiller.fillAmount);
+        Assert.Equal(2, FindAll<ParticleSystem>().Count(p => p.particles.Count == 64));
         Engine.Wait(2.9f);
         Assert.True(UI.scoreText.enabled);
         Engine.Wait(0.2f);
