@@ -24,7 +24,7 @@ public class BasePowerup : MonoBehaviour
         {
             if (audioSource != null)
             {
-                audioSource.PlayOneShot(pickupSFX);
+                AudioSource.PlayClipAtPoint(pickupSFX, transform.position);
             }
 
             GameObject prompt = Instantiate(

@@ -205,10 +205,10 @@ public class Beam : MonoBehaviour {
         UpdateWave();
         var myPar = GetComponentInChildren<ParticleSystem>();
         if (myPar != null) {
-            // Particles stay white unless the renderer's material equals beamMaterial, in which
-            // case they take that material's colour.
+            // Particles stay white while the beam is the rainbow one; otherwise they take the
+            // colour of the renderer's copy of beamMaterial.
             Color c = Color.white;
-            if (GetComponent<MeshRenderer>().material == beamMaterial)
+            if (waveType != WaveType.Rainbow)
                 c = GetComponent<MeshRenderer>().material.color;
             // this will get all particles currently in the system
             ParticleSystem.Particle[] m_Particles = new ParticleSystem.Particle[myPar.main.maxParticles];

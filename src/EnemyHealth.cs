@@ -61,7 +61,7 @@ public class EnemyHealth : MonoBehaviour {
         // The test is strictly below zero: with 20 health, a 20-damage hit leaves exactly 0 and
         // plays only the hit sound.
         if (health < 0) {
-            GetComponent<AudioSource>().PlayOneShot(Resources.Load<AudioClip>("SFX/EnemyKilled"));
+            AudioSource.PlayClipAtPoint(Resources.Load<AudioClip>("SFX/EnemyKilled"), transform.position);
             FindObjectOfType<PlayerCamera>().Shake(0.2f, 0.15f);
             OnDied(damage);
 

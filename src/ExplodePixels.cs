@@ -19,13 +19,13 @@ public class ExplodePixels : MonoBehaviour
         Rect rectangle = sr.sprite.textureRect;
         Bounds bounds = sr.bounds;
 
-        int beginX = 0;
-        int endX = texture.width;
-        int beginY = 0;
-        int endY = texture.height;
-        // This is the world size of one texel, the texture width in units divided by the object's
-        // x scale, and it is used as both particle spacing and particle size.
-        float scale = texture.width / sr.sprite.pixelsPerUnit / transform.lossyScale.x;
+        int beginX = (int)rectangle.x;
+        int endX = (int)rectangle.xMax;
+        int beginY = (int)rectangle.y;
+        int endY = (int)rectangle.yMax;
+        // This is the world size of one texel, the object's x scale divided by the pixels per
+        // unit, and it is used as both particle spacing and particle size.
+        float scale = transform.lossyScale.x / sr.sprite.pixelsPerUnit;
 
         GameObject particles = Instantiate(particleEffect, Vector3.zero, Quaternion.identity);
         ParticleSystem ps = particles.GetComponent<ParticleSystem>();
@@ -48,7 +48,7 @@ public class ExplodePixels : MonoBehaviour
             {
                 if (texture.GetPixel(x, y).a != 0)
                 {
-                    ParticleArray[k].position = new Vector3(texturePosition.x + x * scale, texturePosition.y + y * scale);
+                    ParticleArray[k].position = new Vector3(texturePosition.x + (x - beginX) * scale, texturePosition.y + (y - beginY) * scale);
                     ParticleArray[k].startColor = Color.white;
 
                     if (GetComponent<MoveTowardsPlayer>())
@@ -58,7 +58,7 @@ public class ExplodePixels : MonoBehaviour
                         // with a dash.
                         if (ParticleArray[k].velocity.magnitude > 0.5f)
                         {
-                            ParticleArray[k].velocity.Normalize();
+                            ParticleArray[k].velocity = ParticleArray[k].velocity.normalized;
                             ParticleArray[k].velocity *= 0.5f;
                         }
                     }

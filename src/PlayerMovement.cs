@@ -82,9 +82,6 @@ public class PlayerMovement : MonoBehaviour
 
         if (Input.GetButtonDown("Dash"))
         {
-            // The dash sound plays on every press, even when no dash happens.
-            audioS.PlayOneShot(dashC);
-
             // Dashing is blocked during post-hit flashing and needs stick deflection above 0.2.
             if (dashes > 0 && !GetComponent<PlayerHealth>().IsFlashing())
             {
@@ -92,6 +89,7 @@ public class PlayerMovement : MonoBehaviour
                 dashDirection.y = Input.GetAxis("Vertical");
                 if (dashDirection.magnitude > 0.2f)
                 {
+                    audioS.PlayOneShot(dashC);
                     dashing = true;
                     dashDirection.Normalize();
                     lastDashTime = Time.time;

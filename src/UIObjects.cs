@@ -35,10 +35,11 @@ public class UIObjects : MonoBehaviour
     /// assigned, so it stays 0.
     /// </summary>
     private float current = 0.99f, to;
+    private Coroutine multiplierCoroutine;
     public bool enableMultiplier = true;
     /// <summary>
     /// True while a menu is showing; Update checks it so the GreenLaser button starts a game only
-    /// once per menu.
+    /// once per menu, and only while no Game scene is loaded.
     /// </summary>
     private bool menu = true;
     public List<GameObject> buttons = new List<GameObject>();
@@ -159,7 +160,10 @@ public class UIObjects : MonoBehaviour
     IEnumerator dummy()
     {
         yield return null;
-        StartCoroutine(Multiplier());
+        if (multiplierCoroutine == null)
+        {
+            multiplierCoroutine = StartCoroutine(Multiplier());
+        }
         ShowHUD(true);
         DisableAllButtons();
         ShowMenu(false);
@@ -171,7 +175,7 @@ public class UIObjects : MonoBehaviour
 
     private void Update()
     {
-        if (Input.GetButtonDown("GreenLaser") && menu)
+        if (Input.GetButtonDown("GreenLaser") && menu && !SceneManager.GetSceneByName("Game").isLoaded)
         {
             menu = false;
             StartGame();
@@ -211,7 +215,7 @@ public class UIObjects : MonoBehaviour
 
         // Waits for loading to finish before resetting the score and showing the HUD, which also
         // resets the multiplier to 1.
-        while (!SceneManager.GetActiveScene().isLoaded)
+        while (!SceneManager.GetSceneByName("Game").isLoaded)
         {
             yield return null;
         }

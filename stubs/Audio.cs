@@ -31,6 +31,17 @@ namespace UnityEngine
         public void Stop() { playing = false; }
         public void PlayOneShot(AudioClip oneShot) { lastOneShot = oneShot; oneShotTime = Time.time; }
 
+        /// <summary>Plays the clip on a new "One shot audio" object there, which goes when the clip ends.</summary>
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        {
+            var go = new GameObject("One shot audio");
+            go.transform.position = position;
+            var source = go.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.Play();
+            Destroy(go, clip.length);
+        }
+
         internal override void OnWake()
         {
             if (playOnAwake && clip != null) Play();

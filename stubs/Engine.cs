@@ -20,6 +20,7 @@ namespace UnityEngine
         internal static bool inEndOfFrame, loading;
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<Object> destroyQueue = new List<Object>();
+        internal static List<(Object target, double time)> timedDestroys = new List<(Object, double)>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static List<Scene> scenes = new List<Scene>();
         internal static Scene activeScene, keptScene, building;
@@ -39,7 +40,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var o in objects) { o.destroyed = true; o.components.ForEach(c => c.destroyed = true); }
-            objects.Clear(); destroyQueue.Clear(); coroutines.Clear(); scenes.Clear(); pendingScenes.Clear();
+            objects.Clear(); destroyQueue.Clear(); timedDestroys.Clear(); coroutines.Clear(); scenes.Clear(); pendingScenes.Clear();
             sceneBuilders.Clear(); resources.Clear();
             layers = new List<string> { "Default" };
             activeScene = building = null;
@@ -219,6 +220,8 @@ namespace UnityEngine
 
         static void DestroyQueued()
         {
+            destroyQueue.AddRange(timedDestroys.Where(d => d.time <= time + 1e-6).Select(d => d.target));
+            timedDestroys.RemoveAll(d => d.time <= time + 1e-6);
             var queue = destroyQueue.ToList();
             destroyQueue.Clear();
             foreach (var o in queue)
@@ -329,5 +332,9 @@ namespace UnityEngine.SceneManagement
         }
 
         public static Scene GetActiveScene() => Engine.activeScene;
+
+        /// <summary>The loaded scene of that name, else one that is not loaded.</summary>
+        public static Scene GetSceneByName(string name) =>
+            Engine.scenes.FirstOrDefault(s => s.name == name) ?? new Scene(name) { loaded = false };
     }
 }

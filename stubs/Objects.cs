@@ -43,6 +43,12 @@ namespace UnityEngine
             if (o) Engine.destroyQueue.Add(o);
         }
 
+        /// <summary>Takes effect at the end of the frame when t seconds of game time have passed.</summary>
+        public static void Destroy(Object o, float t)
+        {
+            if (o) Engine.timedDestroys.Add((o, Engine.time + t));
+        }
+
         public static void DontDestroyOnLoad(Object o)
         {
             GameObject go = o as GameObject ?? (o as Component)?.gameObject;

@@ -123,7 +123,8 @@ public class EffectsTests : Play
         var blastSystem = Find<ParticleSystemMultiplier>().GetComponent<ParticleSystem>();
         Assert.Empty(blastSystem.particles);
         Assert.Equal(0.5f, blastSystem.main.startSizeMultiplier);
-        Assert.Equal(0.75f, blastSystem.main.startLifetimeMultiplier);
+        Assert.Equal(2.5f, blastSystem.main.startSpeedMultiplier);
+        Assert.Equal(3.75f, blastSystem.main.startLifetimeMultiplier);
         Assert.Equal(clip, Find<SmokeParticles>().GetComponent<AudioSource>().clip);
         Assert.True(Find<SmokeParticles>().GetComponent<AudioSource>().isPlaying);
         float intensity = light.intensity;

@@ -58,17 +58,16 @@ public class EnemyTests : Play
     {
         StartGame();
         var enemy = Enemies((6, 0))[0];
-        var audio = enemy.GetComponent<AudioSource>();
         UI.IncreaseMultiplier();
         var button = new[] { "YellowLaser", "GreenLaser", "BlueLaser", "RedLaser" }[(int)enemy.GetColorWeakness()];
         Input.Press(button);
         Input.SetAxis("RightHorizontal", 1);
-        Engine.Wait(3);
+        for (int frame = 0; frame < 180 && enemy != null; frame++) Engine.Step();
         Assert.True(enemy == null);
         Assert.Equal(3 * enemy.baseValue, UI.score);
         Assert.Equal(3, UI.multi);
         Assert.Equal("x3", UI.BoostImage.sprite.name);
-        Assert.Equal("EnemyKilled", audio.lastOneShot.name);
+        Assert.Contains(FindAll<AudioSource>(), a => a.clip?.name == "EnemyKilled" && a.isPlaying);
         Assert.Contains(Engine.LiveObjects(), o => o.name == "Blink(Clone)");
     }
 

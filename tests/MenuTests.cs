@@ -39,7 +39,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void GreenLaserStartsOnlyFromTheMenu()
+    public void GreenLaserStartsAGameOnlyFromTheTitleMenu()
     {
         Launch();
         Input.Press("GreenLaser");
@@ -47,6 +47,11 @@ public class MenuTests : Play
         Assert.Single(FindAll<PlayerMovement>());
         Input.Release("GreenLaser");
         Engine.Step();
+        Input.Press("GreenLaser");
+        Engine.Wait(0.1f);
+        Assert.Single(FindAll<PlayerMovement>());
+        Input.Release("GreenLaser");
+        EndAfterFirstWave();
         Input.Press("GreenLaser");
         Engine.Wait(0.1f);
         Assert.Single(FindAll<PlayerMovement>());

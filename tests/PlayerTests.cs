@@ -159,7 +159,8 @@ public class PlayerTests : Play
         var health = Find<PlayerHealth>();
         Assert.Equal(0.8f, health.hpBarFiller.fillAmount, 3);
         Assert.True(health.IsFlashing() && enemy == null);
-        Assert.Equal(64, FindAll<ParticleSystem>().Max(p => p.particles.Count));
+        var burst = FindAll<ParticleSystem>().Single(p => p.particles.Count == 64).particles;
+        Assert.InRange(burst.Max(p => p.position.x) - burst.Min(p => p.position.x), 0.5f, 1.25f);
         Assert.True(GamePad.vibration[PlayerIndex.One].left > 0);
         Engine.Wait(0.4f);
         Assert.False(health.IsFlashing());

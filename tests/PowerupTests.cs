@@ -25,10 +25,9 @@ public class PowerupTests : Play
         StartGame();
         Enemies();
         var pickup = Drop<WaveQuantumDisruptor>();
-        var audio = pickup.GetComponent<AudioSource>();
         Engine.Wait(0.05f);
         Assert.True(pickup == null);
-        Assert.Equal("Pickup", audio.lastOneShot.name);
+        Assert.Contains(FindAll<AudioSource>(), a => a.clip?.name == "Pickup" && a.isPlaying);
         Assert.Equal("Wave Disruptor", Find<PickupPrompt>().GetComponent<TextMesh>().text);
         Assert.True(Find<PlayerHealth>().GetPowerupActive());
         var second = Drop<ModifySpeed>();

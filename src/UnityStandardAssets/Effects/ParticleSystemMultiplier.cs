@@ -17,10 +17,10 @@ namespace UnityStandardAssets.Effects
             foreach (ParticleSystem system in systems)
             {
                 var main = system.main;
-                main.startSizeMultiplier = multiplier;
-                main.startSpeedMultiplier = multiplier;
+                main.startSizeMultiplier *= multiplier;
+                main.startSpeedMultiplier *= multiplier;
                 // particle systems don't like lifetime values of zero, so make sure it's always > 0
-                main.startLifetimeMultiplier = Mathf.Lerp(multiplier, 1, 0.5f);
+                main.startLifetimeMultiplier *= Mathf.Lerp(multiplier, 1, 0.5f);
                 // Clear drops particles emitted before the scaling, so none show at the old size.
                 system.Clear();
                 system.Play();
