@@ -32,14 +32,14 @@ public class Audio : MonoBehaviour {
     void Start() {
     }
 
-    public void GameToMen() {
+    public void MenuToGame() {
         // Weights pair with snapshots by index, so zeroOne must be as long as menuToGame.
         masterMixer.TransitionToSnapshots(menuToGame, zeroOne, 1.25f);
         menu = false;
     }
 
     public void GameToMenu() {
-        // Uses the same snapshots as GameToMen but with the oneZero weights over 1.5 seconds, and
+        // Uses the same snapshots as MenuToGame but with the oneZero weights over 1.5 seconds, and
         // leaves menu unchanged.
         masterMixer.TransitionToSnapshots(menuToGame, oneZero, 1.5f);
     }

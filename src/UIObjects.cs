@@ -118,7 +118,7 @@ public class UIObjects : MonoBehaviour
 
     public void StartGame()
     {
-        audioScript.GameToMen();
+        audioScript.MenuToGame();
         DisableAllButtons();
         SceneManager.LoadScene("Game", LoadSceneMode.Additive);
         // An additively loaded scene is only in place from the next frame, which dummy waits for
@@ -222,7 +222,7 @@ public class UIObjects : MonoBehaviour
         score = 0;
         OnScoreChange();
         DisableAllButtons();
-        audioScript.GameToMen();
+        audioScript.MenuToGame();
         ShowMenu(false);
         ShowHUD(true);
     }

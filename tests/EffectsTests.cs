@@ -39,7 +39,7 @@ public class EffectsTests : Play
             music.gameObject.AddComponent<BackgroundSounds>().soundtrack = new[] { new AudioClip("A", 1), new AudioClip("B", 1) };
             Make<AudioSource>("Fade").gameObject.AddComponent<VolumeFade>();
         });
-        audio.GameToMen();
+        audio.MenuToGame();
         Assert.Equal(new[] { 0f, 1f }, audio.masterMixer.weights);
         audio.GameToMenu();
         Assert.Equal(new[] { 1f, 0f }, audio.masterMixer.weights);
