@@ -121,9 +121,9 @@ public class UIObjects : MonoBehaviour
         audioScript.MenuToGame();
         DisableAllButtons();
         SceneManager.LoadScene("Game", LoadSceneMode.Additive);
-        // An additively loaded scene is only in place from the next frame, which dummy waits for
+        // An additively loaded scene is only in place from the next frame, which EnterGame waits for
         // before showing the HUD.
-        StartCoroutine(dummy());
+        StartCoroutine(EnterGame());
     }
 
     public Image boster2IMG;
@@ -157,7 +157,7 @@ public class UIObjects : MonoBehaviour
         }
     }
 
-    IEnumerator dummy()
+    IEnumerator EnterGame()
     {
         yield return null;
         if (multiplierCoroutine == null)
