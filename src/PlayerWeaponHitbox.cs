@@ -90,14 +90,14 @@ public class PlayerWeaponHitbox : MonoBehaviour
                             continue;
                         }
 
-                        float dt = (Time.time - hitTime) * damage;
+                        float tickDamage = (Time.time - hitTime) * damage;
                         EnemyHealth healthScript = enemy.GetComponent<EnemyHealth>();
 
                         healthScript.StopRegen();
 
                         if (healthScript.GetColorWeakness() == laserColor || laserColor == Common.LaserColor.Rainbow)
                         {
-                            dt *= colorWeaknessModifier;
+                            tickDamage *= colorWeaknessModifier;
                             // enableMulti stays true only on an exact colour match; the check
                             // below clears it for rainbow.
                             healthScript.enableMulti = true;
@@ -109,7 +109,7 @@ public class PlayerWeaponHitbox : MonoBehaviour
                         }
 
 
-                        enemy.GetComponent<EnemyHealth>().DealDamage(dt);
+                        enemy.GetComponent<EnemyHealth>().DealDamage(tickDamage);
                     }
 
                     handledColors.Add(color);
@@ -130,14 +130,14 @@ public class PlayerWeaponHitbox : MonoBehaviour
                 foreach (GameObject enemy in enemies)
                 {
 
-                    float dt = (Time.time - hitObjects[0].Key) * damage;
+                    float tickDamage = (Time.time - hitObjects[0].Key) * damage;
                     EnemyHealth healthScript = enemy.GetComponent<EnemyHealth>();
 
                     healthScript.StopRegen();
 
                     if (healthScript.GetColorWeakness() == laserColor || laserColor == Common.LaserColor.Rainbow)
                     {
-                        dt *= colorWeaknessModifier;
+                        tickDamage *= colorWeaknessModifier;
                         healthScript.enableMulti = true;
                     }
 
@@ -148,7 +148,7 @@ public class PlayerWeaponHitbox : MonoBehaviour
                     }
 
 
-                    enemy.GetComponent<EnemyHealth>().DealDamage(dt);
+                    enemy.GetComponent<EnemyHealth>().DealDamage(tickDamage);
                 }
             }
 
@@ -164,14 +164,14 @@ public class PlayerWeaponHitbox : MonoBehaviour
                 float hitTime = hit.Key;
                 GameObject hitObject = hit.Value;
 
-                float deltaTime = (Time.time - hitTime) * damage;
+                float tickDamage = (Time.time - hitTime) * damage;
                 EnemyHealth healthScript = hitObject.GetComponent<EnemyHealth>();
 
                 healthScript.StopRegen();
 
                 if (healthScript.GetColorWeakness() == laserColor || laserColor == Common.LaserColor.Rainbow)
                 {
-                    deltaTime *= colorWeaknessModifier;
+                    tickDamage *= colorWeaknessModifier;
                     healthScript.enableMulti = true;
                 }
         
@@ -181,7 +181,7 @@ public class PlayerWeaponHitbox : MonoBehaviour
                     healthScript.enableMulti = false;
                 }
 
-                hitObject.GetComponent<EnemyHealth>().DealDamage(deltaTime);
+                hitObject.GetComponent<EnemyHealth>().DealDamage(tickDamage);
             }
         }
     }

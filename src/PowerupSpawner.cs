@@ -38,9 +38,9 @@ public class PowerupSpawner : MonoBehaviour
     {
         // The int overload of Random.Range excludes its upper bound, so every prefab index can be
         // chosen.
-        GameObject index = powerupPrefabs[Random.Range(0, powerupPrefabs.Length)];
+        GameObject prefab = powerupPrefabs[Random.Range(0, powerupPrefabs.Length)];
         GameObject powerup = Instantiate(
-                index,
+                prefab,
                 position,
                 Quaternion.identity,
                 powerupParent.transform

@@ -47,12 +47,12 @@ public class SaveSystem : MonoBehaviour
         }
 
         PlayerData pdata = new PlayerData();
-        int counta=0;
+        int count=0;
         foreach (KeyValuePair<int, string> se in ui.results)
         {
             pdata.scores.Add(se.Key, se.Value);
-            counta++;
-            if (counta>8)
+            count++;
+            if (count>8)
             {
                 break;
             }
@@ -80,12 +80,12 @@ public class SaveSystem : MonoBehaviour
             PlayerData pdata = bf.Deserialize(file) as PlayerData;
 
             file.Close();
-            int counta = 0;
+            int count = 0;
             foreach (KeyValuePair<int, string> se in pdata.scores)
             {
                 ui.results.Add(se.Key, se.Value);
-                counta++;
-                if (counta > 8)
+                count++;
+                if (count > 8)
                 {
                     break;
                 }

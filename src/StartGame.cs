@@ -6,7 +6,6 @@ using UnityEngine;
 public class StartGame : MonoBehaviour {
     public void OnClick()
     {
-        UIObjects u = FindObjectOfType<UIObjects>();
-        u.StartGame();
+        FindObjectOfType<UIObjects>().StartGame();
     }
 }
