@@ -22,7 +22,7 @@ public class Audio : MonoBehaviour {
     // Use this for initialization
     void Awake() {
         // Only sources that exist at Awake are gathered; ones created later are not added.
-        AudioSource[] audioSourceArray = FindObjectsOfType<AudioSource>() as AudioSource[];
+        AudioSource[] audioSourceArray = FindObjectsOfType<AudioSource>();
         foreach (var audioSource in audioSourceArray) {
             audioSources.Add(audioSource);
             DontDestroyOnLoad(audioSource.gameObject);

@@ -94,7 +94,7 @@ public class EnemyHealth : MonoBehaviour {
         var ex = GetComponent<ExplodePixels>();
         // Burst strength follows the killing hit: 50 damage gives 0.5.
         ex.Emit(damage / 100);
-        var obj = Instantiate(blinkprefab, transform.position + new Vector3(0.65f, -1.4f), Quaternion.identity);
+        Instantiate(blinkprefab, transform.position + new Vector3(0.65f, -1.4f), Quaternion.identity);
         // PowerupSpawner.instance is used without a null check, so it must exist whenever an enemy
         // dies this way.
         PowerupSpawner.instance.MaybeSpawnPowerup(transform.position);
@@ -108,7 +108,7 @@ public class EnemyHealth : MonoBehaviour {
     /// </summary>
     public void NoScore() {
         StopAllCoroutines();
-        var obj = Instantiate(blinkprefab, transform.position + new Vector3(0.65f, -1.4f), Quaternion.identity);
+        Instantiate(blinkprefab, transform.position + new Vector3(0.65f, -1.4f), Quaternion.identity);
         if (UIObjects.globalInstance != null) {
             UIObjects.globalInstance.multi = 0;
             UIObjects.globalInstance.IncreaseMultiplier();

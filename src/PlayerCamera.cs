@@ -38,7 +38,7 @@ public class PlayerCamera : MonoBehaviour
         Vector2 focusPosition = focusTransform.position;
         // Speed is capped at cameraSpeed units per second, so fast targets pull ahead of the
         // camera.
-        Vector3 newPosition = (Vector3)Vector2.MoveTowards(currentPosition, focusPosition, cameraSpeed * Time.deltaTime);
+        Vector3 newPosition = Vector2.MoveTowards(currentPosition, focusPosition, cameraSpeed * Time.deltaTime);
         newPosition.z = cameraZDistance;
         transform.position = newPosition;
 

@@ -39,7 +39,7 @@ public class PowerupSpawner : MonoBehaviour
         // The int overload of Random.Range excludes its upper bound, so every prefab index can be
         // chosen.
         GameObject prefab = powerupPrefabs[Random.Range(0, powerupPrefabs.Length)];
-        GameObject powerup = Instantiate(
+        Instantiate(
                 prefab,
                 position,
                 Quaternion.identity,
