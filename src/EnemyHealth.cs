@@ -132,7 +132,7 @@ public class EnemyHealth : MonoBehaviour {
         startHP = this.health;
         // Range with ints excludes the max, so only values 0 to 3, Yellow through Red, are rolled
         // and never Rainbow.
-        colorWeakness = (Common.LaserColor)Random.Range(0, 4);
+        colorWeakness = (Common.LaserColor)Random.Range(0, (int)Common.LaserColor.Rainbow);
         StartCoroutine(HPRegen());
         var renderer = GetComponent<SpriteRenderer>();
         // The visible tint comes from Common.colors at the weakness index, so it always matches

@@ -43,12 +43,11 @@ public class PlayerWeapon : MonoBehaviour
         audioS = GetComponent<AudioSource>();
         health = GetComponent<PlayerHealth>();
 
-        // Slots 1 to 3 are filled out of name order; each clip has to sit at its WaveType value.
-        waveSounds[0] = Resources.Load<AudioClip>("SFX/Sine");
-        waveSounds[3] = Resources.Load<AudioClip>("SFX/Saw");
-        waveSounds[2] = Resources.Load<AudioClip>("SFX/Square");
-        waveSounds[1] = Resources.Load<AudioClip>("SFX/Triangle");
-        waveSounds[4] = Resources.Load<AudioClip>("SFX/Rainbow");
+        waveSounds[(int)WaveType.Sine] = Resources.Load<AudioClip>("SFX/Sine");
+        waveSounds[(int)WaveType.Sawtooth] = Resources.Load<AudioClip>("SFX/Saw");
+        waveSounds[(int)WaveType.Square] = Resources.Load<AudioClip>("SFX/Square");
+        waveSounds[(int)WaveType.Triangle] = Resources.Load<AudioClip>("SFX/Triangle");
+        waveSounds[(int)WaveType.Rainbow] = Resources.Load<AudioClip>("SFX/Rainbow");
     }
 
     void Update()

@@ -179,7 +179,7 @@ public class UIObjects : MonoBehaviour
         {
             menu = false;
             StartGame();
-            SwapWaveImage(2);
+            SwapWaveImage((int)WaveType.Square);
         }
     }
 
